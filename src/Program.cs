@@ -31,12 +31,12 @@ namespace Enable_Linked_Shares
         static RegistrySecurity AddRegistryAccess(string name)
         {
             // Create registry acl that denies the given user changes to the key
-            RegistrySecurity sTblocked = new RegistrySecurity();
+            RegistrySecurity security = new RegistrySecurity();
             RegistryAccessRule arBlock = new RegistryAccessRule(name,
                                                                 RegistryRights.ChangePermissions | RegistryRights.ReadPermissions | RegistryRights.CreateSubKey | RegistryRights.SetValue,
                                                                 InheritanceFlags.None, PropagationFlags.None, AccessControlType.Deny);
-            sTblocked.AddAccessRule(arBlock);
-            return sTblocked;
+            security.AddAccessRule(arBlock);
+            return security;
         }
     }    
 }
